@@ -168,8 +168,8 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
         public async Task<ActionResult<IEnumerable<PublicEntity>>> GetAllEntitiesAsync(string hierarchyName = null)
         {
             // Only a missing parameter falls back to the configured default; an empty or blank
-            // value still yields 404 below.
-            if (hierarchyName == null)
+            // value, which model binding turns into null, still yields 404 below.
+            if (hierarchyName == null && !Request.Query.ContainsKey(nameof(hierarchyName)))
             {
                 hierarchyName = defaultHierarchy;
             }

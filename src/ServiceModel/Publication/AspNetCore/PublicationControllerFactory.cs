@@ -52,7 +52,8 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             WebServiceDescription webServiceDescription = builder.Build();
             var publicationOptions = new PublicationControllerOptions(webServiceDescription)
             {
-                DocumentationPath = @".\Publication"
+                DocumentationPath = @".\Publication",
+                DefaultHierarchy = options.Value.DefaultHierarchy
             };
 
             var publicationRequestManager = new PublicationRequestManager(webServiceDescription, application, new PublicationRequestManagerOptions(options.Value.Uri));

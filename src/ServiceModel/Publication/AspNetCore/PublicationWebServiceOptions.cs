@@ -13,5 +13,7 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
         }
 
         public Uri Uri { get; set; }
+
+        public string DefaultHierarchy { get; set; }
     }
 }

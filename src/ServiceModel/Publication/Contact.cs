@@ -1,0 +1,4 @@
+namespace FendaVia.Em2s.ServiceModel.Publication
+{
+    public sealed record Contact(string Name, string Email);
+}

@@ -107,7 +107,7 @@ namespace FendaVia.Em2s.TimeSeries.Publication
 
                             builder.Property("validity")
                                 .BindTo(dataSample => (int)dataSample.GetValidityStatus())
-                                .WithDescription(LocalizableString.FromResource(() => TimeSeriesPublicationUIResources.DataSampleValue));
+                                .WithDescription(LocalizableString.FromResource(() => TimeSeriesPublicationUIResources.DataSampleValidity));
                         });
 
             return new TimeSeriesDataSourcePropertyTypeDescriptionBuilder(dataSourceBuilder);
@@ -146,7 +146,7 @@ namespace FendaVia.Em2s.TimeSeries.Publication
                             // sample type gives null here. Validity is sent as a double in this
                             // form but as an int in the plain form.
                             builder.Property("validity").BindTo(sampleWithComments => (double)(sampleWithComments.DataSample as DataSample<double>).GetValidityStatus())
-                                   .WithDescription(LocalizableString.FromResource(() => TimeSeriesPublicationUIResources.DataSampleValue));
+                                   .WithDescription(LocalizableString.FromResource(() => TimeSeriesPublicationUIResources.DataSampleValidity));
                             builder.Property("updatedTime").BindTo(e => e.DataSample.UpdatedTime)
                                    .WithDescription(LocalizableString.FromResource(() => TimeSeriesPublicationUIResources.DataSampleUpdateTime));
 

@@ -117,9 +117,9 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             {
                 file = "index.html";
             }
-            // Forward slashes in the URL path are turned into backslashes to form a relative file
-            // path under the documentation folder.
-            string filePath = Path.Combine(documentationPath, file.Replace("/", "\\"));
+            // Forward slashes in the URL path are turned into the platform's directory separator to
+            // form a relative file path under the documentation folder.
+            string filePath = Path.Combine(documentationPath, file.Replace('/', Path.DirectorySeparatorChar));
             // The trailing separator is forced so that a sibling folder sharing the prefix, e.g.
             // "Publication2", does not pass the check below.
             string documentationRoot = Path.GetFullPath(documentationPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;

@@ -52,7 +52,7 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             WebServiceDescription webServiceDescription = builder.Build();
             var publicationOptions = new PublicationControllerOptions(webServiceDescription)
             {
-                DocumentationPath = @".\Publication",
+                DocumentationPath = "Publication",
                 DefaultHierarchy = options.Value.DefaultHierarchy
             };
 

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text.Json;
@@ -9,13 +10,14 @@ public class DocumentationTests(HostFactory factory) : IClassFixture<HostFactory
     [Fact]
     public async Task SwaggerDocumentDescribesTheTimeSeriesOperations()
     {
-        var request = new HttpRequestMessage(HttpMethod.Get, "/api-docs/api.json");
+        var request = new HttpRequestMessage(HttpMethod.Get, "/api-docs/api.json?format=json");
         request.Headers.Add("X-Original-Host", "public.example.com");
 
         var response = await factory.CreateClient().SendAsync(request);
         var document = JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
 
         Assert.Equal("public.example.com", document.GetProperty("host").GetString());
+        Assert.False(document.TryGetProperty("basePath", out _));
         Assert.Equal("support@example.com", document.GetProperty("info").GetProperty("contact").GetProperty("email").GetString());
         var operation = document.GetProperty("paths").GetProperty("/sites/{key}/level/detailed").GetProperty("get");
         Assert.Equal("getLevelDetailed", operation.GetProperty("operationId").GetString());
@@ -30,9 +32,12 @@ public class DocumentationTests(HostFactory factory) : IClassFixture<HostFactory
     public async Task DocumentationFiles()
     {
         var response = await factory.CreateClient().GetAsync("/api-docs/");
+        File.WriteAllBytes(Path.Combine("Publication", "logo.png"), []);
+        var image = await factory.CreateClient().GetAsync("/api-docs/logo.png");
 
         Assert.Equal("text/html", response.Content.Headers.ContentType.MediaType);
         Assert.Contains("href=\"api.json\"", await response.Content.ReadAsStringAsync());
+        Assert.Equal("image/png", image.Content.Headers.ContentType.MediaType);
     }
 
     [Theory]

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http.Extensions;
+using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
 using FendaVia.Em2s.ServiceModel.Publication;
@@ -133,13 +134,17 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             {
                 return NotFound();
             }
-            // The content type is "text/" plus the lower-cased extension, e.g. "style.css" gives
-            // "text/css".
+            // The content type is the one registered for the extension, e.g. "logo.png" gives
+            // "image/png"; an unknown extension gives "text/" plus the lower-cased extension.
             string extension = Path.GetExtension(file).Replace(".", String.Empty).ToLower(System.Globalization.CultureInfo.InvariantCulture);
+            if (!new FileExtensionContentTypeProvider().TryGetContentType(file, out string contentType))
+            {
+                contentType = "text/" + extension;
+            }
             // The stream is left open for the File result to write out; FileShare.Read lets other
             // requests read the same file at the same time.
             var fileStream = System.IO.File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-            return File(fileStream, "text/" + extension);
+            return File(fileStream, contentType);
         }
 
 
@@ -227,6 +232,7 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             var baseUrlBuilder = new UriBuilder(request.GetDisplayUrl());
             string path = request.PathBase.ToUriComponent();
             baseUrlBuilder.Path = path;
+            baseUrlBuilder.Query = String.Empty;
             return baseUrlBuilder.Uri;
         }
 

@@ -7,8 +7,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http.Extensions;
-using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.Extensions.Logging;
 using FendaVia.Em2s.ServiceModel.Publication;
 using FendaVia.Em2s.ServiceModel.Publication.Swagger;
@@ -23,6 +23,7 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
     [Produces("application/json")]
     public class PublicationController : Controller
     {
+        private static readonly FileExtensionContentTypeProvider contentTypeProvider = new FileExtensionContentTypeProvider();
         private readonly IPublicationRequestManager publicationRequestManager;
         private readonly string documentationPath;
         private readonly string defaultHierarchy;
@@ -137,7 +138,7 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             // The content type is the one registered for the extension, e.g. "logo.png" gives
             // "image/png"; an unknown extension gives "text/" plus the lower-cased extension.
             string extension = Path.GetExtension(file).Replace(".", String.Empty).ToLower(System.Globalization.CultureInfo.InvariantCulture);
-            if (!new FileExtensionContentTypeProvider().TryGetContentType(file, out string contentType))
+            if (!contentTypeProvider.TryGetContentType(file, out string contentType))
             {
                 contentType = "text/" + extension;
             }

@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Extensions;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.StaticFiles;
@@ -99,9 +100,9 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
                 // e.g. "message (Name - email)".
                 if (webService.Contact != null)
                 {
-                    return this.StatusCode(500, StringHelper.FormatCurrentUICulture("{0} ({1} - {2})", PublicationUIResources.InternalServerError, webService.Contact.Name, webService.Contact.Email));
+                    return this.StatusCode(StatusCodes.Status500InternalServerError, StringHelper.FormatCurrentUICulture("{0} ({1} - {2})", PublicationUIResources.InternalServerError, webService.Contact.Name, webService.Contact.Email));
                 }
-                return this.StatusCode(500, PublicationUIResources.InternalServerError);
+                return this.StatusCode(StatusCodes.Status500InternalServerError, PublicationUIResources.InternalServerError);
             }
         }
 
@@ -161,8 +162,7 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             // base URL of this request, including PathBase.
             var options = new SwaggerPublicationDocumentationGeneratorOptions(CreatePublicationRequestFromCurrentRequest().GetOriginalBaseAddress(GetBaseUrl()));
             var serviceDocument = new SwaggerPublicationDocumentationGenerator().Generate(webService, options);
-            string serviceDocumentString = serviceDocument.ToJson();
-            var memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(serviceDocumentString));
+            var memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(serviceDocument.ToJson()));
             // Resets the position so the response is written from the first byte.
             memoryStream.Position = 0;
             return File(memoryStream, MimeTypes.Json.FullName);
@@ -181,7 +181,7 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             }
             if (String.IsNullOrWhiteSpace(hierarchyName))
             {
-                return NotFound(string.Format(PublicationResources.HierarchyCannotBeNull));
+                return NotFound(PublicationResources.HierarchyCannotBeNull);
             }
 
             IEnumerable<PublicEntity> publicEntities = await publicationService.GetAllEntitiesAsync(hierarchyName);
@@ -199,8 +199,8 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
 
         [HttpGet]
         [Route("datasamples")]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(404)]
+        [ProducesResponseType(StatusCodes.Status200OK)]
+        [ProducesResponseType(StatusCodes.Status404NotFound)]
         public async Task<ActionResult<PublicDataSamples>> GetDataSamplesAsync(
             [Required]string id,
             [Required]DateTimeOffset start,
@@ -231,8 +231,7 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             // Keeps the scheme, host and port of the displayed URL, but replaces the path with
             // PathBase so the action path and query are dropped.
             var baseUrlBuilder = new UriBuilder(request.GetDisplayUrl());
-            string path = request.PathBase.ToUriComponent();
-            baseUrlBuilder.Path = path;
+            baseUrlBuilder.Path = request.PathBase.ToUriComponent();
             baseUrlBuilder.Query = String.Empty;
             return baseUrlBuilder.Uri;
         }
@@ -243,13 +242,13 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
         {
             // Forwarded scheme and host headers take precedence so built URIs match what the
             // client saw; each falls back to the request value when blank.
-            string scheme = (string)this.Request.Headers["X-Original-Proto"];
+            string scheme = this.Request.Headers["X-Original-Proto"];
             if (String.IsNullOrWhiteSpace(scheme))
             {
                 scheme = this.Request.Scheme;
             }
 
-            string host = (string)this.Request.Headers["X-Original-Host"];
+            string host = this.Request.Headers["X-Original-Host"];
             if (String.IsNullOrWhiteSpace(host))
             {
                 host = this.Request.Host.ToString();
@@ -261,11 +260,10 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             var requestUri = new Uri(scheme + "://" + host + path + query);
             // OriginalUri always holds the scheme and host this server received, ignoring the
             // forwarded headers.
-            var publicationRequest = new PublicationRequest(requestUri)
+            return new PublicationRequest(requestUri)
             {
                 OriginalUri = new Uri(this.Request.Scheme + "://" + this.Request.Host)
             };
-            return publicationRequest;
         }
     }
 }

@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using System.Linq;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.Extensions.Logging;
@@ -60,7 +59,7 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             // Each trace listener becomes a logger provider sharing the source's switch, so
             // controller logging goes to the same listeners.
             var loggerFactory = new LoggerFactory();
-            foreach (TraceListener listener in this.traceSource.Listeners.Cast<TraceListener>())
+            foreach (TraceListener listener in this.traceSource.Listeners)
             {
                 loggerFactory.AddProvider(new TraceSourceLoggerProvider(this.traceSource.Switch, listener));
             }

@@ -25,8 +25,7 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             // The options object is passed on as is, so the URI is read only when a controller is
             // created.
             var options = application.GetService<IOptions<PublicationWebServiceOptions>>();
-            var controllerFactory = new PublicationControllerFactory(application, options, traceSource);
-            return controllerFactory;
+            return new PublicationControllerFactory(application, options, traceSource);
         }
     }
 }

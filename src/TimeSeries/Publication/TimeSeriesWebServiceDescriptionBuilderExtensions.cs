@@ -147,15 +147,15 @@ namespace FendaVia.Em2s.TimeSeries.Publication
                             // form but as an int in the plain form.
                             builder.Property("validity").BindTo(sampleWithComments => (double)(sampleWithComments.DataSample as DataSample<double>).GetValidityStatus())
                                    .WithDescription(LocalizableString.FromResource(() => TimeSeriesPublicationUIResources.DataSampleValidity));
-                            builder.Property("updatedTime").BindTo(e => e.DataSample.UpdatedTime)
+                            builder.Property("updatedTime").BindTo(sampleWithComments => sampleWithComments.DataSample.UpdatedTime)
                                    .WithDescription(LocalizableString.FromResource(() => TimeSeriesPublicationUIResources.DataSampleUpdateTime));
 
                             builder.Property("tags")
                                    .BindToCollection(sampleWithComments => sampleWithComments.DataSample.Tags)
                                    .ForEachReturns(tagBuilder => 
                                    { 
-                                       tagBuilder.Property("name").BindTo(t => t.Name);
-                                       tagBuilder.Property("value").BindTo(t => t.Value);
+                                       tagBuilder.Property("name").BindTo(tag => tag.Name);
+                                       tagBuilder.Property("value").BindTo(tag => tag.Value);
                                    });
 
                             builder.Property("comments")
@@ -163,9 +163,9 @@ namespace FendaVia.Em2s.TimeSeries.Publication
                                    .ForEachReturns(
                                        commentBuilder =>
                                            {
-                                               commentBuilder.Property("message").BindTo(t => t.Message);
-                                               commentBuilder.Property("createdBy").BindTo(t => t.CreatedBy);
-                                               commentBuilder.Property("createdDateTime").BindTo(t => t.CreatedDateTime);
+                                               commentBuilder.Property("message").BindTo(comment => comment.Message);
+                                               commentBuilder.Property("createdBy").BindTo(comment => comment.CreatedBy);
+                                               commentBuilder.Property("createdDateTime").BindTo(comment => comment.CreatedDateTime);
                                            });
                         });
 
@@ -265,9 +265,7 @@ namespace FendaVia.Em2s.TimeSeries.Publication
                 IReadOnlyList<DataSample<double>> result = await this.TimeSeries.GetDataSamplesAsync(query, cancellationToken).ConfigureAwait(false);
                 // The plain form returns the query result as is. Only the detailed form wraps each
                 // sample with its tags and comments.
-                IEnumerable response = detailed ? await this.FormatDataSamplesWithCommentsAsync(result, cancellationToken) : result;
-
-                return response;
+                return detailed ? await this.FormatDataSamplesWithCommentsAsync(result, cancellationToken) : result;
             }
 
             private async Task<IReadOnlyCollection<DataSampleWithComments>> FormatDataSamplesWithCommentsAsync(IReadOnlyCollection<DataSample> dataSamples, CancellationToken cancellationToken = default(CancellationToken))

@@ -138,9 +138,9 @@ namespace FendaVia.Em2s.ServiceModel.Publication.AspNetCore
             }
             // The content type is the one registered for the extension, e.g. "logo.png" gives
             // "image/png"; an unknown extension gives "text/" plus the lower-cased extension.
-            string extension = Path.GetExtension(file).Replace(".", String.Empty).ToLower(System.Globalization.CultureInfo.InvariantCulture);
             if (!contentTypeProvider.TryGetContentType(file, out string contentType))
             {
+                string extension = Path.GetExtension(file).Replace(".", String.Empty).ToLower(System.Globalization.CultureInfo.InvariantCulture);
                 contentType = "text/" + extension;
             }
             // The stream is left open for the File result to write out; FileShare.Read lets other
